@@ -1,0 +1,29 @@
+using BrataRen.CityMerge.Audio;
+using BrataRen.Framework.Components;
+using BrataRen.Framework.StringFormatting;
+using BrataRen.Framework.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace BrataRen.CityMerge.UI.Views
+{
+    public class RemoveAdsPanelView : UIView
+    {
+        public Button closeButton;
+        public Button buyRemoveAdsButton;
+    
+        public Text priceText;
+
+        public void BindOnCloseButton(UnityEngine.Events.UnityAction callback)
+        {
+            AudioController.Inst.PlayEffect("buttonClicked");
+            closeButton.onClick.AddListener(callback);
+        }
+
+        public void BindOnBuyRemoveAdsButton(UnityEngine.Events.UnityAction callback)
+        {
+            AudioController.Inst.PlayEffect("buttonClicked");
+            buyRemoveAdsButton.onClick.AddListener(callback);
+        }
+    }
+}
