@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Entitas;
 using Entitas.CodeGeneration.Attributes;
-using Entitas.Unity.VisualDebugging;
 using System.Linq;
 using BrataRen.Framework.Pooling;
 using BrataRen.Framework.Services;

@@ -1,0 +1,9 @@
+namespace BrataRen.CityMerge
+{
+    public enum BuildingType
+    {
+        Residential,
+        Service,
+        Commercial
+    }
+}

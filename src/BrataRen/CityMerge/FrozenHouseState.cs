@@ -1,0 +1,10 @@
+namespace BrataRen.CityMerge
+{
+    public enum FrozenHouseState
+    {
+        None,
+        CoolDown,
+        Freezing,
+        Frozen
+    }
+}

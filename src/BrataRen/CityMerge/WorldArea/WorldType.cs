@@ -1,0 +1,9 @@
+namespace BrataRen.CityMerge.WorldArea
+{
+    public enum WorldType
+    {
+        First,
+        Second,
+        Third
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrataRen.Framework.GGAnalytics.SDK
+{
+    public enum BufferType
+    {
+        ASYNC
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrataRen.Framework.Services.DataPolicy
+{
+    public interface IGDPRClientService : IService
+    {
+        void ShowPrivacyPolicySettings();
+    }
+}

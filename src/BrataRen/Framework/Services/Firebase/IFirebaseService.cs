@@ -1,0 +1,6 @@
+namespace BrataRen.Framework.Services.Firebase
+{
+    public interface IFirebaseService : IService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace BrataRen.Framework.Services.OFACIntegrationSDK
+{
+    public interface IOFACIntegrationService : IService
+    {
+    }
+}
