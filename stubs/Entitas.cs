@@ -5,6 +5,26 @@ namespace Entitas
     public interface IComponent
     {
     }
+
+    public class Entity
+    {
+        private readonly System.Collections.Generic.List<IComponent> components = new System.Collections.Generic.List<IComponent>();
+
+        public void AddComponent(IComponent component)
+        {
+            this.components.Add(component);
+        }
+
+        public T GetComponent<T>() where T : IComponent
+        {
+            return System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<T>(this.components));
+        }
+
+        public void Destroy()
+        {
+            this.components.Clear();
+        }
+    }
 }
 
 namespace Entitas.CodeGeneration.Attributes

@@ -33,16 +33,47 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Copies a GameObject with its children and components; serialized fields (public or [SerializeField])
+        /// are copied, references inside the copied hierarchy point at the copies, and Awake runs once all is set.
+        /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            var prefab = original as GameObject;
-            var copy = new GameObject(prefab.name);
-            foreach (var component in prefab.components.Skip(1))
+            var copies = new Dictionary<Object, Object>();
+            var copy = Copy((GameObject)(object)original, copies);
+            foreach (var pair in copies.Where(p => p.Key is Component && !(p.Key is Transform)))
             {
-                copy.AddComponent(component.GetType());
+                for (var type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
+                {
+                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    {
+                        var value = field.GetValue(pair.Key);
+                        field.SetValue(pair.Value, value is Object o && copies.TryGetValue(o, out var mapped) ? mapped : value);
+                    }
+                }
             }
-            copy.SetActive(prefab.activeSelf);
-            return copy as T;
+            copy.SetActive(((GameObject)(object)original).activeSelf);
+            return (T)(object)copy;
+        }
+
+        private static GameObject Copy(GameObject original, Dictionary<Object, Object> copies)
+        {
+            var copy = new GameObject(original.name);
+            copy.SetActive(false);
+            copies[original] = copy;
+            copies[original.transform] = copy.transform;
+            foreach (var component in original.components.Skip(1))
+            {
+                copies[component] = copy.AddComponent(component.GetType());
+            }
+            foreach (var child in original.transform.children)
+            {
+                var childCopy = Copy(child.gameObject, copies);
+                childCopy.transform.SetParent(copy.transform);
+                childCopy.SetActive(child.gameObject.activeSelf);
+            }
+            return copy;
         }
     }
 

@@ -34,6 +34,10 @@ namespace UnityEngine
                 {
                     return new Sprite { name = (string)token };
                 }
+                if (objectType == typeof(TextAsset))
+                {
+                    return new TextAsset { text = token.ToString() };
+                }
                 if (objectType == typeof(GameObject))
                 {
                     var prefab = new GameObject((string)token["name"]);
@@ -55,6 +59,11 @@ namespace UnityEngine
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
     }
 
     public static class PlayerPrefs

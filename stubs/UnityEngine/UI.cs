@@ -49,7 +49,7 @@ namespace UnityEngine.UI
 
     public class Toggle : MonoBehaviour
     {
-        private bool _isOn;
+        private bool _isOn = true;
 
         public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
 
@@ -65,6 +65,11 @@ namespace UnityEngine.UI
                 }
             }
         }
+    }
+
+    public class Image : MonoBehaviour
+    {
+        public Sprite sprite { get; set; }
     }
 
     public class Text : MonoBehaviour

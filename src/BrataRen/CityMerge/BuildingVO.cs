@@ -9,5 +9,7 @@ namespace BrataRen.CityMerge
         public int level;
         public WorldType worldType;
         public string displayName;
+        public double cost;
+        public CityIntVector2 dimensions = new CityIntVector2(1, 1);
     }
 }

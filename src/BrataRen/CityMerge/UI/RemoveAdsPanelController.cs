@@ -1,14 +1,11 @@
 using BrataRen.CityMerge.Data;
 using BrataRen.CityMerge.Trackers;
 using BrataRen.CityMerge.UI.Views;
-using BrataRen.Framework.Components;
 using BrataRen.Framework.Logger;
 using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.Services.Store;
-using BrataRen.Framework.Services.Store.Unity;
 using BrataRen.Framework.UI;
-using BrataRen.Framework.Utils;
 using BrataRen.DungeonRaiders.Shopping;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.Services.Database;
 using BrataRen.Framework.Services.Store;
 using BrataRen.Framework.UI;
-using DaldeLio;
 using UnityEngine;
 
 namespace BrataRen.CityMerge.UI

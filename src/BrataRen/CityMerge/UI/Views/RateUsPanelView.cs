@@ -1,5 +1,4 @@
 using BrataRen.CityMerge.Audio;
-using BrataRen.Framework.Components;
 using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.UI;

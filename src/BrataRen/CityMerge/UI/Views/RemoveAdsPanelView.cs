@@ -1,6 +1,4 @@
 using BrataRen.CityMerge.Audio;
-using BrataRen.Framework.Components;
-using BrataRen.Framework.StringFormatting;
 using BrataRen.Framework.UI;
 using UnityEngine;
 using UnityEngine.UI;

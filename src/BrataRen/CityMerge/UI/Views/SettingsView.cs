@@ -1,5 +1,4 @@
 using BrataRen.CityMerge.Audio;
-using BrataRen.Framework.Components;
 using BrataRen.Framework.UI;
 using TMPro;
 using UnityEngine;

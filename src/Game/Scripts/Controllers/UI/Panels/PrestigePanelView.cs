@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BrataRen.CityMerge.Data;
-using BrataRen.CityMerge.OrderSystem;
-using BrataRen.CityMerge.UI.Utils;
 using BrataRen.CityMerge.UI.Views;
-using BrataRen.Framework.Components;
 using BrataRen.Framework.UI;
 
 namespace Game.Scripts.Controllers.UI.Panels

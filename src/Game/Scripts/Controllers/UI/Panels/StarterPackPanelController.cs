@@ -11,7 +11,6 @@ using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.Services.Database;
 using BrataRen.Framework.Services.Store;
 using Game.Scripts.Data;
-using Game.Scripts.Data.Event;
 using BrataRen.Framework.UI;
 using System;
 using UnityEngine;
