@@ -46,7 +46,7 @@ public class BootTests
         PlayerPrefs.SetString("kept", "value");
         PlayerPrefs.Save();
 
-        CityMergeServices.GetGdprClientService().ShowPrivacyPolicySettings();
+        TestGame.Play("open settings_panel", "tap settings_panel/privacySettingsButton", "tap settings_panel/Close");
 
         Assert.Empty(analytics.Events);
         Assert.False(PlayerPrefs.HasKey("kept"));
