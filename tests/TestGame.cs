@@ -16,7 +16,15 @@ public static class TestGame
 {
     private static bool started;
 
-    public static DataProvider Data => ServiceLocator.Instance.GetService<DataProvider>();
+    public static DataProvider Data
+    {
+        get
+        {
+            Start();
+            return ServiceLocator.Instance.GetService<DataProvider>();
+        }
+    }
+
     public static PlayerData Player => Data.GetSingleData<PlayerData>();
     public static AnalyticsService Analytics => (AnalyticsService)ServiceLocator.Instance.GetService<IAnalyticsService>();
 
