@@ -55,7 +55,7 @@ namespace BrataRen.CityMerge.Controllers
             {
                 for (var x = 0; x + dimensions.x <= this.size; x++)
                 {
-                    if (this.Cells(x, y, dimensions).All(free => free))
+                    if (this.IsFree(x, y, dimensions))
                     {
                         return new CityIntVector2(x, y);
                     }
@@ -75,15 +75,19 @@ namespace BrataRen.CityMerge.Controllers
             }
         }
 
-        private IEnumerable<bool> Cells(int left, int top, CityIntVector2 dimensions)
+        private bool IsFree(int left, int top, CityIntVector2 dimensions)
         {
             for (var y = top; y < top + dimensions.y; y++)
             {
                 for (var x = left; x < left + dimensions.x; x++)
                 {
-                    yield return !this.cells[x, y];
+                    if (this.cells[x, y])
+                    {
+                        return false;
+                    }
                 }
             }
+            return true;
         }
 
         public void ClearCells()
