@@ -112,7 +112,7 @@ namespace UnityEngine
             }
         }
 
-        private void Enable()
+        internal void Enable()
         {
             foreach (var behaviour in this.components.OfType<MonoBehaviour>().ToList())
             {
@@ -219,8 +219,7 @@ namespace UnityEngine
             newParent?.children.Add(this);
             if (!wasActive && this.gameObject.activeInHierarchy)
             {
-                this.gameObject.SetActive(false);
-                this.gameObject.SetActive(true);
+                this.gameObject.Enable();
             }
         }
 
