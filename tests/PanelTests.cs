@@ -1,5 +1,6 @@
 using BrataRen.CityMerge;
 using BrataRen.CityMerge.UI;
+using BrataRen.CityMerge.UI.Views;
 using BrataRen.CityMerge.WorldArea;
 using BrataRen.Framework.UI;
 using UnityEngine;
@@ -111,9 +112,17 @@ public class PanelTests
         World.ChangeWorld(WorldType.Third);
         Assert.True(TestGame.Shown("bottom_panel/winterCrate"));
         Assert.False(TestGame.Shown("bottom_panel/crate"));
-        Assert.False(TestGame.Shown("bottom_panel/winterChestButton"));
+        Assert.True(TestGame.Shown("bottom_panel/winterChestButton"));
         World.ChangeWorld(WorldType.First);
         Assert.True(TestGame.Shown("bottom_panel/crate"));
         Assert.True(TestGame.Shown("bottom_panel/SettingsButton"));
+        Assert.False(TestGame.Shown("bottom_panel/winterChestButton"));
+
+        var destroyed = Object.Instantiate(GameObject.Find("bottom_panel")).GetComponent<BottomPanelView>();
+        destroyed.OnStart();
+        Object.Destroy(destroyed.gameObject);
+        World.ChangeWorld(WorldType.Third);
+        Assert.True(destroyed.crate.activeSelf);
+        World.ChangeWorld(WorldType.First);
     }
 }

@@ -30,6 +30,7 @@ namespace UnityEngine
             foreach (var child in gameObject.GetComponentsInChildren<Transform>(true))
             {
                 GameObject.scene.Remove(child.gameObject);
+                child.gameObject.GetComponents<MonoBehaviour>().ToList().ForEach(behaviour => behaviour.Destroyed());
             }
         }
 
@@ -268,6 +269,14 @@ namespace UnityEngine
                 this.Call("Start");
             }
             this.Call("Update");
+        }
+
+        internal void Destroyed()
+        {
+            if (this.awoken)
+            {
+                this.Call("OnDestroy");
+            }
         }
 
         private void Call(string method)

@@ -61,7 +61,14 @@ namespace BrataRen.CityMerge.UI.Views
             crate.SetActive(World.ActiveWorld == WorldType.First);
             sunsetCrate.SetActive(World.ActiveWorld == WorldType.Second);
             winterCrate.SetActive(World.ActiveWorld == WorldType.Third);
-            winterChestButton.gameObject.SetActive(false);
+            var playerData = ServiceLocator.Instance.GetService<DataProvider>().GetSingleData<PlayerData>("Data/defaultPlayerData");
+            winterChestButton.gameObject.SetActive(World.ActiveWorld == WorldType.Third &&
+                playerData.WinterChestData.State != WinterChestState.Gold);
+        }
+
+        private void OnDestroy()
+        {
+            World.WorldChangeEventHandler -= OnWorldChange;
         }
 
         private void OnClickForEffect()
