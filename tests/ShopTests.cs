@@ -129,6 +129,8 @@ public class PrestigeTests
         TestGame.Data.SetPlayerSoftCurrency(500, WorldType.First);
         var first = GameDataContext.Instance.Worlds[0];
         first.CrateSpawnController.SpawnCrate(TestGame.Data.GetBuildingById("residential_0"), true, "test");
+        var third = GameDataContext.Instance.Worlds[2];
+        third.CrateSpawnController.SpawnCrate(TestGame.Data.GetBuildingById("residential_0"), true, "test");
         var state = TestGame.Player.NewWorldData[0].PrestigeState;
         var bonus = TestGame.Player.NewWorldData[1].PrestigeBonus;
 
@@ -144,6 +146,7 @@ public class PrestigeTests
         Assert.Equal(state + 1, saved.NewWorldData[2].PrestigeState);
         Assert.Equal(bonus * 1.15, saved.NewWorldData[1].PrestigeBonus, 6);
         Assert.Empty(first.GetAllEntities());
+        Assert.Empty(third.GetAllEntities());
         Assert.False(GameDataContext.Instance.Worlds[1].IsActive);
         Assert.Equal(WorldType.First, World.ActiveWorld);
         Assert.True(TestGame.Shown("prestige_accept_panel"));

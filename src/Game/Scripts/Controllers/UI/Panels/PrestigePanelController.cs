@@ -145,7 +145,7 @@ namespace Game.Scripts.Controllers.UI.Panels
 
         private void CleanBuildings()
         {
-            for (var index = 0; index < 2; index++)
+            for (var index = 0; index < 3; index++)
             {
                 var world = _worlds[index];
                 if (index == 1)
