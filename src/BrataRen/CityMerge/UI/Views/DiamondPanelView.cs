@@ -10,7 +10,7 @@ namespace BrataRen.CityMerge.UI.Views
 
         public void BindOnCloseButton(UnityEngine.Events.UnityAction callback)
         {
-            AudioController.Inst.PlayEffect("buttonClicked");
+            this.closeButton.onClick.AddListener(() => AudioController.Inst.PlayEffect("buttonClicked"));
             this.closeButton.onClick.AddListener(callback);
         }
     }

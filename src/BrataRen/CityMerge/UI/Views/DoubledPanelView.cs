@@ -11,7 +11,7 @@ namespace BrataRen.CityMerge.UI.Views
 
         public void BindOnCloseButton(UnityEngine.Events.UnityAction callback)
         {
-            AudioController.Inst.PlayEffect("buttonClicked");
+            closeButton.onClick.AddListener(() => AudioController.Inst.PlayEffect("buttonClicked"));
             closeButton.onClick.AddListener(callback);
         }
     }

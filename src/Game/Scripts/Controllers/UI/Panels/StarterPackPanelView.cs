@@ -18,13 +18,13 @@ namespace Game.Scripts.Controllers.UI.Panels
 
         public void BindOnCancelButton(UnityAction callback)
         {
-            AudioController.Inst.PlayEffect("buttonClicked");
+            this.CancelButton.onClick.AddListener(() => AudioController.Inst.PlayEffect("buttonClicked"));
             this.CancelButton.onClick.AddListener(callback);
         }
 
         public void BindOnBuyButton(UnityAction callback)
         {
-            AudioController.Inst.PlayEffect("buttonClicked");
+            this.buyButton.onClick.AddListener(() => AudioController.Inst.PlayEffect("buttonClicked"));
             this.buyButton.onClick.AddListener(callback);
         }
     }
