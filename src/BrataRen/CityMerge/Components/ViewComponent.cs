@@ -79,7 +79,7 @@ public class ViewComponent : IComponent
     //! Party Entitas
     public void SetPartyHouse(bool value)
     {
-        // Notes are set up for both true and false. The animation is only added on true and is
+        // Notes are shown on true and hidden on false. The animation is only added on true and is
         // never removed here.
         SetPlayNode(value);
         if (value)
@@ -135,7 +135,7 @@ public class ViewComponent : IComponent
 
         childEffect.transform.SetParent(view.transform);
         childEffect.transform.position = childEffect.transform.parent.position;
-        childEffect.SetActive(true);
+        childEffect.SetActive(value);
         var particles = childEffect.GetComponent<ParticleSystem>();
         particles.startColor = new Color32(0, 0, 0, 255);
     }
