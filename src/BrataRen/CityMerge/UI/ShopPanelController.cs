@@ -234,6 +234,7 @@ namespace BrataRen.CityMerge.UI
 
         private void OnRewardedFailedToPlay()
         {
+            IsWatchingRewardingVideo = false;
             ErrorPanelController.Show(navigationController, gameDataContext, true);
         }
 
