@@ -56,15 +56,15 @@ namespace BrataRen.CityMerge.UI
             {
                 this._canClose = true;
             };
-            const string frontlineWorld = "shop_panel_view_Second";
-            _shopPanelViews[(int) WorldType.Second] = navigationController.GetRegisteredView<ShopPanelView>(frontlineWorld);
+            const string sunsetWorld = "shop_panel_view_Second";
+            _shopPanelViews[(int) WorldType.Second] = navigationController.GetRegisteredView<ShopPanelView>(sunsetWorld);
             _shopPanelViews[(int) WorldType.Second].GameDataContext = gameDataContext;
             _shopPanelViews[(int) WorldType.Second].ShopItemsLoaded += (items) =>
             {
                 this._canClose = true;
             };
-            const string tropicalWorld = "shop_panel_view_Third";
-            _shopPanelViews[(int) WorldType.Third] = navigationController.GetRegisteredView<ShopPanelView>(tropicalWorld);
+            const string winterWorld = "shop_panel_view_Third";
+            _shopPanelViews[(int) WorldType.Third] = navigationController.GetRegisteredView<ShopPanelView>(winterWorld);
             _shopPanelViews[(int) WorldType.Third].GameDataContext = gameDataContext;
             _shopPanelViews[(int) WorldType.Third].ShopItemsLoaded += (items) =>
             {
@@ -72,8 +72,8 @@ namespace BrataRen.CityMerge.UI
             };
             
             navigationController.RegisterController(this, mainWorld);
-            navigationController.RegisterController(this, frontlineWorld);
-            navigationController.RegisterController(this, tropicalWorld);
+            navigationController.RegisterController(this, sunsetWorld);
+            navigationController.RegisterController(this, winterWorld);
 
             BindTabButtonHandlers();
 
