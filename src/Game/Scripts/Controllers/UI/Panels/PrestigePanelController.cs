@@ -152,16 +152,15 @@ namespace Game.Scripts.Controllers.UI.Panels
                 {
                     world.PartyHouseController.Abort = true;
                 }
-                var chamberEnts = _worlds[index].GetAllEntities().ToArray();
-                foreach (var chamber in chamberEnts)
+                var worldEntities = _worlds[index].GetAllEntities().ToArray();
+                foreach (var entity in worldEntities)
                 {
-                    world.WorldManager.RemoveEntity(chamber, true);
+                    world.WorldManager.RemoveEntity(entity, true);
                 }
                 
-                for (int i = chamberEnts.Length - 1; i >= 0; i--)
+                for (int i = worldEntities.Length - 1; i >= 0; i--)
                 {
-                    var ent = chamberEnts[i];
-                    world.WorldManager.DestroyEntity(ent);
+                    world.WorldManager.DestroyEntity(worldEntities[i]);
                 }
 
                 
