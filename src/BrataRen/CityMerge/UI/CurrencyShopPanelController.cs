@@ -248,37 +248,37 @@ namespace BrataRen.CityMerge.UI
                     this.dataProvider.EnableRemoveAds();
                     break;
                 case "permanent_crate_tier2":
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierTwo
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierTwo
                         ? BetterCrateType.TierTwo
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
                     break;
                 case "permanent_crate_tier3":
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierThree
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierThree
                         ? BetterCrateType.TierThree
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
                     break;
                 case "permanent_crate_tier4":
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierFour
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierFour
                         ? BetterCrateType.TierFour
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
                     break;
                 case "permanent_crate_tier5":
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierFive
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierFive
                         ? BetterCrateType.TierFive
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
                     break;
                 case "permanent_crate_tier6":
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierSix
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierSix
                         ? BetterCrateType.TierSix
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
                     break;
@@ -292,9 +292,9 @@ namespace BrataRen.CityMerge.UI
 
                     this.dataProvider.EnableRemoveAds();
 
-                    betterCrateLevel = (BetterCrateType)(betterCrateLevel < BetterCrateType.TierThree
+                    betterCrateLevel = betterCrateLevel < BetterCrateType.TierThree
                         ? BetterCrateType.TierThree
-                        : betterCrateLevel);
+                        : betterCrateLevel;
                     dataProvider.GetSingleData<PlayerData>("Data/defaultPlayerData").BetterCrateType =
                         betterCrateLevel;
 
@@ -339,14 +339,14 @@ namespace BrataRen.CityMerge.UI
         /// </summary>
         private void OnItemFetched(bool success)
         {
-            if (!(_ignorePopup))
+            if (!_ignorePopup)
             {
                 this.navigationController.CloseView("loading_panel");
             }
 
             if (!success)
             {
-                if (!(_ignorePopup))
+                if (!_ignorePopup)
                 {
                     this.OnCloseButtonPressed();
                     this.gameDataContext.SetInfoPopup("ERROR", "COULD NOT FETCH\nDATA FROM STORE", "off");
