@@ -150,8 +150,7 @@ public class ViewComponent : IComponent
             var currentAnimation = view.GetComponentInChildren<ParticleSystem>();
             if (currentAnimation != null)
             {
-                var gameObject = currentAnimation.gameObject;
-                gameObject.SetActive(false);
+                currentAnimation.gameObject.SetActive(false);
             }
         }
     }

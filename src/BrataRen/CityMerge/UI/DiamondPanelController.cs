@@ -87,8 +87,7 @@ namespace BrataRen.CityMerge.UI
             var diamondsToExchange = _dataProvider.GetPlayerHardCurrency() - InitialHardCurrencyValue;
             if (diamondsToExchange > 0)
             {
-                double tot = (float) diamondsToExchange*DiamondPrice*currentGoldPerMinuteCurrency;
-                exchangedCurrencyAmount = (int) tot;
+                exchangedCurrencyAmount = (int) ((float) diamondsToExchange*DiamondPrice*currentGoldPerMinuteCurrency);
                 _dataProvider.SetPlayerSoftCurrency(_dataProvider.GetPlayerSoftCurrency(WorldType.First) + exchangedCurrencyAmount, WorldType.First);
             }
             

@@ -49,7 +49,6 @@ namespace BrataRen.CityMerge.UI.Views
 
         public void UpdateShopBuildings()
         {
-            var tempWorld = World.ActiveWorld;
             var residencialBuildings =
                 GameDataContext.GetPurchasableBuildingsCount(BuildingType.Residential, World.ActiveWorld);
 
@@ -58,7 +57,7 @@ namespace BrataRen.CityMerge.UI.Views
                 string id = GameDataContext.GetValue<string>(item.ContextPath + ".id");
                 foreach (var buildingVo in residencialBuildings)
                 {
-                    if (buildingVo.id == id && buildingVo.worldType == tempWorld)
+                    if (buildingVo.id == id && buildingVo.worldType == World.ActiveWorld)
                     {
                         item.UpdateBuildingImage(buildingVo.level, buildingVo.worldType);
                         break;

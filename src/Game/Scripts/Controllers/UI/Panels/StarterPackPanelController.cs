@@ -182,7 +182,7 @@ namespace Game.Scripts.Controllers.UI.Panels
             }
             else
             {
-                Debug.Log(("@@@ Restored items!"));
+                Debug.Log("@@@ Restored items!");
                 StoreItemData itemData = storeProvider.GetStoreItemWithID(this.itemId);
                 this._starterPackPanelView.priceText.text = itemData.priceText;
             }
